@@ -40,7 +40,7 @@ namespace ClassPacket {
             }
             try {
                 foreach (LibPcapLiveDevice dev in LibPcapLiveDeviceList.Instance) {
-                    device_name_list.Add(dev.Description);
+                    device_name_list.Add(dev.Description ?? dev.Name);
                 }
             } catch (Exception ex) {
                 ClassLog.csLOG.write("デバイスを調べている間に例外が発生しました。\r\n" + ex.ToString());
@@ -85,18 +85,18 @@ namespace ClassPacket {
                string my_ip, ushort my_port, PhysicalAddress my_macaddress,
                string target_ip, ushort target_port, PhysicalAddress target_macaddress, byte[] packet
         ) {
-            // A new TcpPacket has Syn clear, so this toggle always sets SYN; each frame goes out
+            // A new TcpPacket has Synchronize clear, so this toggle always sets SYN; each frame goes out
             // as a bare SYN segment carrying the payload.
             var tcpPacket = new PacketDotNet.TcpPacket(my_port, target_port);
-            tcpPacket.Syn = tcpPacket.Syn ? false : true;
+            tcpPacket.Synchronize = tcpPacket.Synchronize ? false : true;
             tcpPacket.WindowSize = 4096;
             tcpPacket.PayloadData = (byte[])packet.Clone();
             var ipPacket = new PacketDotNet.IPv4Packet(System.Net.IPAddress.Parse(my_ip), System.Net.IPAddress.Parse(target_ip));
-            var ethPacket = new PacketDotNet.EthernetPacket(my_macaddress, target_macaddress, PacketDotNet.EthernetPacketType.None);
+            var ethPacket = new PacketDotNet.EthernetPacket(my_macaddress, target_macaddress, PacketDotNet.EthernetType.None);
             // The TCP checksum covers an IPv4 pseudo-header, so the TCP packet must be attached to
-            // the IP packet before UpdateTCPChecksum.
+            // the IP packet before UpdateTcpChecksum.
             ipPacket.PayloadPacket = tcpPacket;
-            tcpPacket.UpdateTCPChecksum();
+            tcpPacket.UpdateTcpChecksum();
             ethPacket.PayloadPacket = ipPacket;
             // The IP checksum is computed after the whole chain is assembled so header length
             // fields are final.
@@ -112,11 +112,11 @@ namespace ClassPacket {
             var udpPacket = new PacketDotNet.UdpPacket(my_port, target_port);
             udpPacket.PayloadData = (byte[])packet.Clone();
             var ipPacket = new PacketDotNet.IPv4Packet(System.Net.IPAddress.Parse(my_ip), System.Net.IPAddress.Parse(target_ip));
-            var ethPacket = new PacketDotNet.EthernetPacket(my_macaddress, target_macaddress, PacketDotNet.EthernetPacketType.None);
+            var ethPacket = new PacketDotNet.EthernetPacket(my_macaddress, target_macaddress, PacketDotNet.EthernetType.None);
             // As with TCP, the UDP checksum needs the parent IPv4 packet attached first for its
             // pseudo-header.
             ipPacket.PayloadPacket = udpPacket;
-            udpPacket.UpdateUDPChecksum();
+            udpPacket.UpdateUdpChecksum();
             ethPacket.PayloadPacket = ipPacket;
             ipPacket.UpdateIPChecksum();
             use_device.SendPacket(ethPacket);
@@ -135,36 +135,36 @@ namespace ClassPacket {
         /// case reports the source address and port of the parsed layer; protocols without ports
         /// report port 0.
         /// </summary>
-        private void OnReceive(object sender, CaptureEventArgs e) {
-            var packet = Packet.ParsePacket(LinkLayers.Ethernet, e.Packet.Data);
-            EthernetPacket ether_packet = (EthernetPacket)packet.Extract(typeof(EthernetPacket));
+        private void OnReceive(object sender, PacketCapture e) {
+            var packet = Packet.ParsePacket(LinkLayers.Ethernet, e.GetPacket().Data);
+            EthernetPacket ether_packet = packet.Extract<EthernetPacket>();
             switch (ether_packet.Type) {
-                case EthernetPacketType.IpV4:
-                    IPv4Packet ipv4Packet = (IPv4Packet)ether_packet.Extract(typeof(IPv4Packet));
+                case EthernetType.IPv4:
+                    IPv4Packet ipv4Packet = ether_packet.Extract<IPv4Packet>();
                     switch (ipv4Packet.Protocol) {
-                        case PacketDotNet.IPProtocolType.UDP:
-                            PacketDotNet.UdpPacket udpPacket = (PacketDotNet.UdpPacket)packet.Extract(typeof(PacketDotNet.UdpPacket));
-                            IpPacket ip_packet = (IpPacket)udpPacket.ParentPacket;
+                        case PacketDotNet.ProtocolType.Udp:
+                            PacketDotNet.UdpPacket udpPacket = packet.Extract<PacketDotNet.UdpPacket>();
+                            IPPacket ip_packet = (IPPacket)udpPacket.ParentPacket;
                             edit_receive(udpPacket.PayloadData, ip_packet.SourceAddress, udpPacket.SourcePort);
                             break;
-                        case PacketDotNet.IPProtocolType.TCP:
-                            PacketDotNet.TcpPacket tcpPacket = (PacketDotNet.TcpPacket)packet.Extract(typeof(PacketDotNet.TcpPacket));
-                            ip_packet = (IpPacket)tcpPacket.ParentPacket;
+                        case PacketDotNet.ProtocolType.Tcp:
+                            PacketDotNet.TcpPacket tcpPacket = packet.Extract<PacketDotNet.TcpPacket>();
+                            ip_packet = (IPPacket)tcpPacket.ParentPacket;
                             edit_receive(tcpPacket.PayloadData, ip_packet.SourceAddress, tcpPacket.SourcePort);
                             break;
-                        case PacketDotNet.IPProtocolType.IGMP:
-                            PacketDotNet.IGMPv2Packet igmpPacket = (PacketDotNet.IGMPv2Packet)packet.Extract(typeof(PacketDotNet.IGMPv2Packet));
-                            ip_packet = (IpPacket)igmpPacket.ParentPacket;
+                        case PacketDotNet.ProtocolType.Igmp:
+                            PacketDotNet.IgmpV2Packet igmpPacket = packet.Extract<PacketDotNet.IgmpV2Packet>();
+                            ip_packet = (IPPacket)igmpPacket.ParentPacket;
                             edit_receive(igmpPacket.PayloadData, ip_packet.SourceAddress, 0);
                             break;
-                        case PacketDotNet.IPProtocolType.ICMP:
-                            PacketDotNet.ICMPv4Packet icmpPacket = (PacketDotNet.ICMPv4Packet)packet.Extract(typeof(PacketDotNet.ICMPv4Packet));
-                            ip_packet = (IpPacket)icmpPacket.ParentPacket;
+                        case PacketDotNet.ProtocolType.Icmp:
+                            PacketDotNet.IcmpV4Packet icmpPacket = packet.Extract<PacketDotNet.IcmpV4Packet>();
+                            ip_packet = (IPPacket)icmpPacket.ParentPacket;
                             edit_receive(icmpPacket.PayloadData, ip_packet.SourceAddress, 0);
                             break;
-                        case PacketDotNet.IPProtocolType.ICMPV6:
-                            PacketDotNet.ICMPv6Packet icmpv6Packet = (PacketDotNet.ICMPv6Packet)packet.Extract(typeof(PacketDotNet.ICMPv6Packet));
-                            ip_packet = (IpPacket)icmpv6Packet.ParentPacket;
+                        case PacketDotNet.ProtocolType.IcmpV6:
+                            PacketDotNet.IcmpV6Packet icmpv6Packet = packet.Extract<PacketDotNet.IcmpV6Packet>();
+                            ip_packet = (IPPacket)icmpv6Packet.ParentPacket;
                             edit_receive(icmpv6Packet.PayloadData, ip_packet.SourceAddress, 0);
                             break;
                         default:
@@ -172,8 +172,8 @@ namespace ClassPacket {
                             break;
                     }
                     return;
-                case EthernetPacketType.Arp:
-                    ARPPacket arpPacket = (ARPPacket)ether_packet.Extract(typeof(ARPPacket));
+                case EthernetType.Arp:
+                    ArpPacket arpPacket = ether_packet.Extract<ArpPacket>();
                     edit_receive(arpPacket.PayloadData, arpPacket.SenderProtocolAddress, 0);
                     return;
             }
@@ -189,7 +189,7 @@ namespace ClassPacket {
                 return true;
             }
             try {
-                use_device.Open(DeviceMode.Promiscuous);
+                use_device.Open(DeviceModes.Promiscuous);
             } catch (Exception e) {
                 ClassLog.csLOG.write("プロミキャスモードでのデバイスオープンに失敗しました。\r\n" + e.ToString());
                 return false;
@@ -238,55 +238,55 @@ namespace ClassPacket {
 
         /// <summary>
         /// Only IPv4 UDP and TCP fill the ref outputs; for every other frame they stay untouched
-        /// and NONE is returned. Payloads are copied so later edits do not alter the parsed packet.
+        /// and IPv6NoNextHeader (NONE before PacketDotNet 1.x) is returned. Payloads are copied so later edits do not alter the parsed packet.
         /// </summary>
-        public static PacketDotNet.IPProtocolType GetPacketDetail(
+        public static PacketDotNet.ProtocolType GetPacketDetail(
                byte[] packet, ref byte[] payload_data,
                ref string my_ip, ref ushort my_port, ref PhysicalAddress my_macaddress,
                ref string target_ip, ref ushort target_port, ref PhysicalAddress target_macaddress
         ) {
             var p = PacketDotNet.Packet.ParsePacket(LinkLayers.Ethernet, packet);
-            EthernetPacket ether_packet = (EthernetPacket)p.Extract(typeof(EthernetPacket));
-            var ret_protocol = PacketDotNet.IPProtocolType.NONE;
+            EthernetPacket ether_packet = p.Extract<EthernetPacket>();
+            var ret_protocol = PacketDotNet.ProtocolType.IPv6NoNextHeader;
             switch (ether_packet.Type) {
-                case EthernetPacketType.IpV4:
-                    IPv4Packet ipv4Packet = (IPv4Packet)ether_packet.Extract(typeof(IPv4Packet));
+                case EthernetType.IPv4:
+                    IPv4Packet ipv4Packet = ether_packet.Extract<IPv4Packet>();
                     switch (ipv4Packet.Protocol) {
-                        case PacketDotNet.IPProtocolType.UDP:
-                            PacketDotNet.UdpPacket udpPacket = (PacketDotNet.UdpPacket)p.Extract(typeof(PacketDotNet.UdpPacket));
-                            IpPacket ip_packet = (IpPacket)udpPacket.ParentPacket;
+                        case PacketDotNet.ProtocolType.Udp:
+                            PacketDotNet.UdpPacket udpPacket = p.Extract<PacketDotNet.UdpPacket>();
+                            IPPacket ip_packet = (IPPacket)udpPacket.ParentPacket;
                             payload_data = (byte[])udpPacket.PayloadData.Clone();
                             my_ip = ip_packet.SourceAddress.ToString();
                             my_port = udpPacket.SourcePort;
-                            my_macaddress = ether_packet.SourceHwAddress;
+                            my_macaddress = ether_packet.SourceHardwareAddress;
                             target_ip = ip_packet.DestinationAddress.ToString();
                             target_port = udpPacket.DestinationPort;
-                            target_macaddress = ether_packet.DestinationHwAddress;
-                            ret_protocol = PacketDotNet.IPProtocolType.UDP;
+                            target_macaddress = ether_packet.DestinationHardwareAddress;
+                            ret_protocol = PacketDotNet.ProtocolType.Udp;
                             break;
-                        case PacketDotNet.IPProtocolType.TCP:
-                            PacketDotNet.TcpPacket tcpPacket = (PacketDotNet.TcpPacket)p.Extract(typeof(PacketDotNet.TcpPacket));
-                            ip_packet = (IpPacket)tcpPacket.ParentPacket;
+                        case PacketDotNet.ProtocolType.Tcp:
+                            PacketDotNet.TcpPacket tcpPacket = p.Extract<PacketDotNet.TcpPacket>();
+                            ip_packet = (IPPacket)tcpPacket.ParentPacket;
                             payload_data = (byte[])tcpPacket.PayloadData.Clone();
                             my_ip = ip_packet.SourceAddress.ToString();
                             my_port = tcpPacket.SourcePort;
-                            my_macaddress = ether_packet.SourceHwAddress;
+                            my_macaddress = ether_packet.SourceHardwareAddress;
                             target_ip = ip_packet.DestinationAddress.ToString();
                             target_port = tcpPacket.DestinationPort;
-                            target_macaddress = ether_packet.DestinationHwAddress;
-                            ret_protocol = PacketDotNet.IPProtocolType.TCP;
+                            target_macaddress = ether_packet.DestinationHardwareAddress;
+                            ret_protocol = PacketDotNet.ProtocolType.Tcp;
                             break;
-                        case PacketDotNet.IPProtocolType.IGMP:
+                        case PacketDotNet.ProtocolType.Igmp:
                             break;
-                        case PacketDotNet.IPProtocolType.ICMP:
+                        case PacketDotNet.ProtocolType.Icmp:
                             break;
-                        case PacketDotNet.IPProtocolType.ICMPV6:
+                        case PacketDotNet.ProtocolType.IcmpV6:
                             break;
                         default:
                             break;
                     }
                     break;
-                case EthernetPacketType.Arp:
+                case EthernetType.Arp:
                     break;
             }
             return ret_protocol;

@@ -95,7 +95,7 @@ namespace PacketReplay
 			//　デバイス選択のコンボボックスを作成する
 			csLOG.write("デバイス選択のコンボボックスを作成します。");
 			comboBox_Device.Items.Clear();
-			string[] devicelist = pcap.InitDevice(0);
+			string[] devicelist = pcap.InitDevice(0).ToArray();
 			foreach (string device in devicelist)
 			{
 				comboBox_Device.Items.Add(device);
@@ -139,7 +139,7 @@ namespace PacketReplay
 			pcap = new csPacket();
 			csLOG.write("デバイス選択のコンボボックスを作成します。");
 			comboBox_Device.Items.Clear();
-			string[] devicelist = pcap.InitDevice(0);
+			string[] devicelist = pcap.InitDevice(0).ToArray();
 			foreach (string device in devicelist)
 			{
 				comboBox_Device.Items.Add(device);
@@ -287,9 +287,9 @@ namespace PacketReplay
 					}
 					else
 					{
-						// Sleep(0) only yields the time slice, so waiting is a busy loop that
-						// keeps a CPU core occupied.
-						Thread.Sleep(0);
+						// Sleep(1) gives the time slice up while waiting, so progress reports do
+						// not flood the UI thread's message queue and clicks are still handled.
+						Thread.Sleep(1);
 					}
 				}
 			}while ((param.loop == true) && (((BackgroundWorker)sender).CancellationPending == false));
@@ -443,6 +443,7 @@ namespace PacketReplay
 		private void backgroundWorker_Load_DoWork(object sender, DoWorkEventArgs e)
 		{
 			((BackgroundWorker)sender).ReportProgress(0);
+			replay_list.Clear();
 			byte[] dat;
 
 			csLOG.write("ファイルをバイナリデータとして読み込みます。");
@@ -509,6 +510,8 @@ namespace PacketReplay
 				ulong us;
 				us = dat[offset];
 				us += (ulong)dat[offset + 1] << 8;
+				us += (ulong)dat[offset + 2] << 16;
+				us += (ulong)dat[offset + 3] << 24;
 				param.timestamp += us * 1000 * 1000;
 
 				// This is the stored (captured) length of the record's data. It is compared as
