@@ -53,7 +53,7 @@ namespace PacketReplay
 			//
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-			this.ClientSize = new System.Drawing.Size(320, 60);
+			this.ClientSize = new System.Drawing.Size(320, 72);
 			this.ControlBox = false;
 			this.Controls.Add(this.label_Message);
 			this.Controls.Add(this.progressBar_Progress);
