@@ -11,7 +11,7 @@ namespace PacketReplay.Tests
 		[Fact]
 		public void Play_sends_the_frames_in_order_and_fast_sends_them_sooner()
 		{
-			var capture = FormHarness.WritePcap(10, 10.3, 10.6);
+			var capture = FormHarness.WritePcap(10, 10.5, 11);
 			using (var tcpdump = new TcpdumpLo())
 			using (var h = new FormHarness())
 			{
@@ -27,7 +27,7 @@ namespace PacketReplay.Tests
 				Assert.False(h.ReplayCancelled);
 				FormHarness.Pump(() => tcpdump.Sequence.Count >= 6);
 				Assert.Equal(new[] { 0, 1, 2, 0, 1, 2 }, tcpdump.Sequence);
-				Assert.True(normal.TotalMilliseconds >= 600, normal.ToString());
+				Assert.True(normal.TotalMilliseconds >= 1000, normal.ToString());
 				Assert.True(fast.TotalMilliseconds * 2 < normal.TotalMilliseconds, fast + " / " + normal);
 			}
 		}
