@@ -100,12 +100,18 @@ namespace PacketReplay.Tests
 				h.SelectLo();
 				h.Click("button_SendLoop");
 				FormHarness.Pump(() => tcpdump.Sequence.Count >= 3);
-				h.Form.Close();
-				Assert.Contains("アプリケーションを終了します。", File.ReadAllText("csLOG/app.log"));
-				FormHarness.Pump(() => !h.Get<System.ComponentModel.BackgroundWorker>("backgroundWorker_PacketReplay").IsBusy);
+				try
+				{
+					h.Form.Close();
+					Assert.Contains("アプリケーションを終了します。", File.ReadAllText("csLOG/app.log"));
+					FormHarness.Pump(() => !h.Get<System.ComponentModel.BackgroundWorker>("backgroundWorker_PacketReplay").IsBusy);
+				}
+				finally
+				{
+					// The log thread ends with the window, once a process; the next form starts it anew.
+					typeof(csLOG).GetField("log_write_thread", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+				}
 			}
-			// The log thread ends with the window, once a process; the next form starts it anew.
-			typeof(csLOG).GetField("log_write_thread", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		}
 	}
 }
