@@ -44,12 +44,14 @@ namespace ClassLog {
                 thread_stop = false;
                 thread_alive = true;
                 log_write_thread.Priority = ThreadPriority.Lowest;
+                log_write_thread.IsBackground = true;
                 log_write_thread.Start();
             }
         }
         /// <summary>
         /// Waits at most about 5.5 seconds (11 polls of 500 ms) for the writer to drain the queue;
-        /// after that it returns while the thread may still be running.
+        /// after that it returns while the thread may still be running. It is a background thread,
+        /// so it does not keep the process alive.
         /// </summary>
         public static void write_stop() {
             if (log_write_thread != null) {
@@ -81,7 +83,9 @@ namespace ClassLog {
                 write(sp);
                 return;
             } else if (msg != "") {
-                list_log.Add("[" + DateTime.Now.ToString() + "] : " + msg);
+                lock (list_log) {
+                    list_log.Add("[" + DateTime.Now.ToString() + "] : " + msg);
+                }
             }
         }
 
@@ -94,16 +98,23 @@ namespace ClassLog {
                 } else {
                     try {
                         // The entry is removed only after the append succeeds; on an exception it
-                        // stays at the head and is retried on the next pass.
-                        File.AppendAllText(log_path, list_log[0] + "\r\n");
+                        // stays at the head and is retried after a short wait.
+                        string line;
+                        lock (list_log) {
+                            line = list_log[0];
+                        }
+                        File.AppendAllText(log_path, line + "\r\n");
                         // memory_log holds the newest lines first, trimmed to 2048 characters, so
                         // the oldest text is the part cut off.
-                        memory_log = list_log[0] + "\r\n" + memory_log;
+                        memory_log = line + "\r\n" + memory_log;
                         if (memory_log.Length > 2048) {
                             memory_log = memory_log.Substring(0, 2048);
                         }
-                        list_log.RemoveAt(0);
+                        lock (list_log) {
+                            list_log.RemoveAt(0);
+                        }
                     } catch (Exception) {
+                        Thread.Sleep(100);
                     }
                 }
             }

@@ -61,7 +61,7 @@ namespace ClassPacket {
         /// devices, since device_name_list is then empty.
         /// </summary>
         public bool ChangeDevice(int select_index) {
-            if (use_device.Opened) {
+            if (use_device != null && use_device.Opened) {
                 return false;   //すでに開かれているため変更できない
             }
             if (select_index >= device_name_list.Count) {
@@ -203,12 +203,14 @@ namespace ClassPacket {
             use_device.Close();
         }
         /// <summary>
-        /// The handler is attached before opening, and on a failure it stays attached;
-        /// OnReceive_Release removes it. An empty filter string applies no filtering.
+        /// The handler is attached before opening (once, however often this is called), and on a
+        /// failure it stays attached; OnReceive_Release removes it. An empty filter string applies
+        /// no filtering.
         /// </summary>
         public bool OnReceive_Init(FuncRecv func, string filter = "") {
             ClassLog.csLOG.write("受信を開始します");
             edit_receive = func;
+            use_device.OnPacketArrival -= new PacketArrivalEventHandler(OnReceive);
             use_device.OnPacketArrival += new PacketArrivalEventHandler(OnReceive);
             if (OpenDevice() == false) {
                 return false;

@@ -314,11 +314,11 @@ namespace PacketReplay
 		/*****************************************************/
 		private void backgroundWorker_PacketReplay_ProgressChanged(object sender, ProgressChangedEventArgs e)
 		{
-			// Assigning a Value above Maximum throws ArgumentOutOfRangeException, and elapsed time
-			// can pass the span, so the value is clamped.
+			// Assigning a Value outside Minimum to Maximum throws ArgumentOutOfRangeException, and
+			// elapsed time can pass the span, so the value is clamped (to 0 when the span is 0 ms).
 			if (e.ProgressPercentage >= progressBar_Sending.Maximum - 1)
 			{
-				progressBar_Sending.Value = progressBar_Sending.Maximum - 1;
+				progressBar_Sending.Value = Math.Max(progressBar_Sending.Maximum - 1, 0);
 			}
 			else
 			{
@@ -373,6 +373,12 @@ namespace PacketReplay
 		private void Form_PacketReplay_DragDrop(object sender, System.Windows.Forms.DragEventArgs e)
 		{
 			csLOG.write("ファイルがドロップされました。");
+			// As the open button is disabled while sending, a drop during a replay loads nothing,
+			// since the loader would replace the list that the replay is reading.
+			if (backgroundWorker_PacketReplay.IsBusy == true)
+			{
+				return;
+			}
 			string[] path = (string[])e.Data.GetData(DataFormats.FileDrop);
 			// Only the first dropped file is loaded; the rest are ignored.
 			if (LoadFile(path[0]) == false)
@@ -435,7 +441,8 @@ namespace PacketReplay
 			progress = new Form_Progress();
 			progress.Show();
 			// True means only that loading has started; format errors are shown later by the
-			// completion handler. Callers set the idle state immediately, before parsing ends.
+			// completion handler, which then sets the no-load state. Callers set the idle state
+			// immediately, before parsing ends.
 			backgroundWorker_Load.RunWorkerAsync(filename);
 			return true;
 		}
@@ -582,16 +589,25 @@ namespace PacketReplay
 			if ((int)e.Result == 1)
 			{
 				MessageBox.Show("ファイルが読み込めません。メモリ空き容量が不足している可能性があります。", "エラー");
+				SetStatusNoLoad();
 				return;
 			}
 			else if ((int)e.Result == 2)
 			{
 				MessageBox.Show("読み込めないファイルフォーマットです。");
+				SetStatusNoLoad();
 				return;
 			}
 			else if ((int)e.Result == 3)
 			{
 				MessageBox.Show("pcapフォーマットバージョンが認識できません。読み込めません。");
+				SetStatusNoLoad();
+				return;
+			}
+			// A capture with no packets leaves nothing to send.
+			if (replay_list.Count == 0)
+			{
+				SetStatusNoLoad();
 				return;
 			}
 

@@ -130,6 +130,16 @@ namespace PacketReplay.Tests
 				h.Drop(files);
 				Assert.Contains("読み込みパケット数：2", h.Status);
 				Assert.True(h.Get<Button>("button_SendStart").Enabled);
+
+				// A broken file, or a capture with no packets, leaves nothing to send.
+				var broken = Path.Combine(h.Dir, "broken.pcap");
+				File.WriteAllText(broken, "not a capture");
+				foreach (var file in new[] { broken, FormHarness.WritePcap(), capture, FormHarness.WritePcap() })
+				{
+					h.Drop(file);
+					Assert.Equal(file == capture, h.Get<Button>("button_SendStart").Enabled);
+					Assert.Equal(file == capture, h.Get<Button>("button_SendLoop").Enabled);
+				}
 			}
 		}
 	}

@@ -50,8 +50,9 @@ namespace PacketReplay.Tests
 		}
 
 		[Fact]
-		public void ChangeDevice_refuses_an_open_device_and_an_index_past_the_list()
+		public void ChangeDevice_refuses_an_open_device_an_index_past_the_list_and_an_empty_list()
 		{
+			Assert.False(new csPacket().ChangeDevice(0));
 			var pcap = FormHarness.LoPacket();
 			Assert.False(pcap.ChangeDevice(new csPacket().InitDevice().Count));
 			Assert.True(pcap.OpenDevice());

@@ -29,6 +29,11 @@ namespace PacketReplay.Tests
 				Assert.Equal(new[] { 0, 1, 2, 0, 1, 2 }, tcpdump.Sequence);
 				Assert.True(normal.TotalMilliseconds >= 1000, normal.ToString());
 				Assert.True(fast.TotalMilliseconds * 2 < normal.TotalMilliseconds, fast + " / " + normal);
+
+				// Frames all captured within one millisecond still move the "sent / total" label.
+				h.Drop(FormHarness.WritePcap(Enumerable.Repeat(20.0, 150).ToArray()));
+				h.Replay("button_SendStart");
+				Assert.EndsWith(" / 150", h.Get<Label>("label_SendedPacket").Text);
 			}
 		}
 
@@ -44,6 +49,11 @@ namespace PacketReplay.Tests
 				h.Click("button_SendLoop");
 				FormHarness.Pump(() => tcpdump.Sequence.Count >= 5);
 				Assert.True(h.Get<Button>("button_SendStop").Enabled);
+				// A file dropped during the replay is not loaded over the frames being sent.
+				var status = h.Status;
+				h.Drop(FormHarness.WritePcap(1, 2, 3));
+				Assert.Equal(status, h.Status);
+				Assert.Equal(2, h.Get<System.Collections.IList>("replay_list").Count);
 				h.Click("button_SendStop");
 				FormHarness.Pump(() => h.ReplayCancelled != null);
 				Assert.True(h.ReplayCancelled);

@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using ClassLog;
 using ClassPacket;
@@ -33,7 +35,7 @@ namespace PacketReplay.Tests
 		}
 
 		[Fact]
-		public void Log_init_rotates_app_log_and_keeps_ten_logs()
+		public void Log_init_rotates_app_log_keeps_ten_logs_and_the_writer_keeps_every_line()
 		{
 			Environment.CurrentDirectory = FormHarness.NewDir();
 			Directory.CreateDirectory("csLOG");
@@ -48,6 +50,21 @@ namespace PacketReplay.Tests
 			Assert.Equal(10, Directory.GetFiles("csLOG", "app.log.*").Length);
 			Assert.False(File.Exists("csLOG/app.log.9"));
 			Assert.Contains(Directory.GetFiles("csLOG", "app.log.*"), f => File.ReadAllText(f) == "last run");
+
+			// Lines written from several threads at once each reach the file.
+			Task.WaitAll(Enumerable.Range(0, 4).Select(t => Task.Run(() => { for (int i = 0; i < 2500; i++) csLOG.write("line " + t + "-" + i); })).ToArray());
+			FormHarness.Pump(() => csLOG.list_log.Count == 0);
+			Assert.Equal(10000, File.ReadAllLines("csLOG/app.log").Where(l => l.Contains("] : line ")).Distinct().Count());
+
+			// While app.log cannot be written, the writer waits between tries instead of spinning.
+			File.Delete("csLOG/app.log");
+			Directory.CreateDirectory("csLOG/app.log");
+			csLOG.write("kept");
+			var cpu = Process.GetCurrentProcess().TotalProcessorTime;
+			Thread.Sleep(1000);
+			Assert.True(Process.GetCurrentProcess().TotalProcessorTime - cpu < TimeSpan.FromMilliseconds(500));
+			Directory.Delete("csLOG/app.log");
+			FormHarness.Pump(() => File.Exists("csLOG/app.log") && File.ReadAllText("csLOG/app.log").Contains("] : kept"));
 		}
 
 		[Fact]
