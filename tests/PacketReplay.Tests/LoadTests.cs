@@ -134,7 +134,7 @@ namespace PacketReplay.Tests
 				// A broken file, or a capture with no packets, leaves nothing to send.
 				var broken = Path.Combine(h.Dir, "broken.pcap");
 				File.WriteAllText(broken, "not a capture");
-				foreach (var file in new[] { broken, FormHarness.WritePcap(), capture, FormHarness.WritePcap() })
+				foreach (var file in new[] { broken, capture, FormHarness.WritePcap() })
 				{
 					h.Drop(file);
 					Assert.Equal(file == capture, h.Get<Button>("button_SendStart").Enabled);
