@@ -514,12 +514,12 @@ namespace PacketReplay
 				param.timestamp += (ulong)dat[offset + 5] << 8;
 				param.timestamp += (ulong)dat[offset + 6] << 16;
 				param.timestamp += (ulong)dat[offset + 7] << 24;
-				ulong us;
-				us = dat[offset];
-				us += (ulong)dat[offset + 1] << 8;
-				us += (ulong)dat[offset + 2] << 16;
-				us += (ulong)dat[offset + 3] << 24;
-				param.timestamp += us * 1000 * 1000;
+				ulong sec;
+				sec = dat[offset];
+				sec += (ulong)dat[offset + 1] << 8;
+				sec += (ulong)dat[offset + 2] << 16;
+				sec += (ulong)dat[offset + 3] << 24;
+				param.timestamp += sec * 1000 * 1000;
 
 				// This is the stored (captured) length of the record's data. It is compared as
 				// ulong so that a value above int.MaxValue cannot wrap.
