@@ -20,7 +20,7 @@ namespace PacketReplay
 		/// One captured packet: its timestamp in microseconds, its stored length and a copy of its
 		/// bytes.
 		/// </summary>
-		private class PcapList
+		private class PcapRecord
 		{
 			public ulong timestamp;
 			public uint length;
@@ -44,7 +44,7 @@ namespace PacketReplay
 
 		//プロパティ
 		////////////
-		private List<PcapList> replay_list = new List<PcapList>();
+		private List<PcapRecord> replay_list = new List<PcapRecord>();
 		private csPacket pcap;
 		ReplayParam param = new ReplayParam();
 		public Form_Progress progress;
@@ -508,42 +508,42 @@ namespace PacketReplay
 					return;
 				}
 
-				PcapList param = new PcapList();
+				PcapRecord record = new PcapRecord();
 
-				param.timestamp = dat[offset + 4];
-				param.timestamp += (ulong)dat[offset + 5] << 8;
-				param.timestamp += (ulong)dat[offset + 6] << 16;
-				param.timestamp += (ulong)dat[offset + 7] << 24;
+				record.timestamp = dat[offset + 4];
+				record.timestamp += (ulong)dat[offset + 5] << 8;
+				record.timestamp += (ulong)dat[offset + 6] << 16;
+				record.timestamp += (ulong)dat[offset + 7] << 24;
 				ulong sec;
 				sec = dat[offset];
 				sec += (ulong)dat[offset + 1] << 8;
 				sec += (ulong)dat[offset + 2] << 16;
 				sec += (ulong)dat[offset + 3] << 24;
-				param.timestamp += sec * 1000 * 1000;
+				record.timestamp += sec * 1000 * 1000;
 
 				// This is the stored (captured) length of the record's data. It is compared as
 				// ulong so that a value above int.MaxValue cannot wrap.
-				param.length = dat[offset + 8];
-				param.length += (uint)dat[offset + 9] << 8;
-				param.length += (uint)dat[offset + 10] << 16;
-				param.length += (uint)dat[offset + 11] << 24;
+				record.length = dat[offset + 8];
+				record.length += (uint)dat[offset + 9] << 8;
+				record.length += (uint)dat[offset + 10] << 16;
+				record.length += (uint)dat[offset + 11] << 24;
 				// The check is against the bytes left after this record's header. For example, a
 				// 100-byte file at offset 24 leaves 60 bytes, so any length over 60 is rejected.
-				if ((ulong)param.length > (ulong)(dat.Length - offset - 16))
+				if ((ulong)record.length > (ulong)(dat.Length - offset - 16))
 				{
-					csLOG.write("パケット長がファイルサイズを超えています。[" + offset.ToString() + "][" + param.length.ToString() + "]");
+					csLOG.write("パケット長がファイルサイズを超えています。[" + offset.ToString() + "][" + record.length.ToString() + "]");
 					e.Result = 2;
 					return;
 				}
-				param.dat = new byte[param.length];
+				record.dat = new byte[record.length];
 				Array.Copy(dat, offset + 16,
-							param.dat, 0,
-							(long)param.length);
+							record.dat, 0,
+							(long)record.length);
 
-				replay_list.Add(param);
+				replay_list.Add(record);
 				// For example, a record at offset 24 with length 60 moves the offset to 24 + 16 +
 				// 60 = 100.
-				offset = offset + 16 + (int)param.length;
+				offset = offset + 16 + (int)record.length;
 
 				((BackgroundWorker)sender).ReportProgress((int)offset);
 			}
@@ -552,7 +552,7 @@ namespace PacketReplay
 			// Replay measures each packet's delay as its timestamp minus replay_list[0].timestamp
 			// in unsigned arithmetic, so the list must start with the earliest packet. List.Sort
 			// is not stable, so packets with equal timestamps may change order.
-			replay_list.Sort(delegate(PcapList a, PcapList b){ return a.timestamp.CompareTo(b.timestamp); });
+			replay_list.Sort(delegate(PcapRecord a, PcapRecord b){ return a.timestamp.CompareTo(b.timestamp); });
 			e.Result = 0;
 		}
 
