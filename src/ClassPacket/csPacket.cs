@@ -74,8 +74,7 @@ namespace ClassPacket {
         //MACアドレス取得
         public PhysicalAddress GetMacaddress(string target_ip_address) {
             SharpPcap.ARP aq = new SharpPcap.ARP(use_device);
-            var ret = (aq.Resolve(System.Net.IPAddress.Parse(target_ip_address)));
-            return ret;
+            return aq.Resolve(System.Net.IPAddress.Parse(target_ip_address));
         }
         #endregion
 
@@ -88,7 +87,7 @@ namespace ClassPacket {
             // A new TcpPacket has Synchronize clear, so this toggle always sets SYN; each frame goes out
             // as a bare SYN segment carrying the payload.
             var tcpPacket = new PacketDotNet.TcpPacket(my_port, target_port);
-            tcpPacket.Synchronize = tcpPacket.Synchronize ? false : true;
+            tcpPacket.Synchronize = !tcpPacket.Synchronize;
             tcpPacket.WindowSize = 4096;
             tcpPacket.PayloadData = (byte[])packet.Clone();
             var ipPacket = new PacketDotNet.IPv4Packet(System.Net.IPAddress.Parse(my_ip), System.Net.IPAddress.Parse(target_ip));
