@@ -23,7 +23,7 @@ namespace ClassStopwatchEx {
         }
 
         public long ElapsedMillisecondsEx() {
-            return ElapsedMilliseconds + ElapsedMillisecondsSub + (long)((double)rapid_sw.ElapsedMilliseconds * speed);
+            return ElapsedMilliseconds + ElapsedMillisecondsSub + (long)(rapid_sw.ElapsedMilliseconds * speed);
         }
 
         /// <summary>
@@ -34,7 +34,7 @@ namespace ClassStopwatchEx {
         public void ChangeSpeed(double s) {
             if (speed != s) {
                 rapid_sw.Stop();
-                ElapsedMillisecondsSub += (long)((double)rapid_sw.ElapsedMilliseconds * speed);
+                ElapsedMillisecondsSub += (long)(rapid_sw.ElapsedMilliseconds * speed);
                 rapid_sw.Reset();
                 speed = s;
                 rapid_sw.Start();

@@ -95,8 +95,7 @@ namespace PacketReplay
 			//　デバイス選択のコンボボックスを作成する
 			csLOG.write("デバイス選択のコンボボックスを作成します。");
 			comboBox_Device.Items.Clear();
-			string[] devicelist = pcap.InitDevice(0).ToArray();
-			foreach (string device in devicelist)
+			foreach (string device in pcap.InitDevice(0))
 			{
 				comboBox_Device.Items.Add(device);
 			}
@@ -139,8 +138,7 @@ namespace PacketReplay
 			pcap = new csPacket();
 			csLOG.write("デバイス選択のコンボボックスを作成します。");
 			comboBox_Device.Items.Clear();
-			string[] devicelist = pcap.InitDevice(0).ToArray();
-			foreach (string device in devicelist)
+			foreach (string device in pcap.InitDevice(0))
 			{
 				comboBox_Device.Items.Add(device);
 			}
@@ -538,14 +536,14 @@ namespace PacketReplay
 				record.dat = new byte[record.length];
 				Array.Copy(dat, offset + 16,
 							record.dat, 0,
-							(long)record.length);
+							record.length);
 
 				replay_list.Add(record);
 				// For example, a record at offset 24 with length 60 moves the offset to 24 + 16 +
 				// 60 = 100.
 				offset = offset + 16 + (int)record.length;
 
-				((BackgroundWorker)sender).ReportProgress((int)offset);
+				((BackgroundWorker)sender).ReportProgress(offset);
 			}
 
 			csLOG.write("最後に作成したリストに対してタイムスタンプでソートを行います。");
