@@ -11,7 +11,7 @@ namespace ClassLog {
     /// </summary>
     class csLOG {
         private static string log_path = "";
-        private static int log_times;
+        private static int log_keep_count;
         public static List<string> list_log = new List<string>();
         public static string memory_log;
         private static volatile bool thread_stop = false;
@@ -20,15 +20,15 @@ namespace ClassLog {
 
         public static void init() {
             log_path = "./csLOG/app.log";
-            log_times = 10;
-            // Keep the newest log_times (10) rotated files by write time, delete older ones, then
+            log_keep_count = 10;
+            // Keep the newest log_keep_count (10) rotated files by write time, delete older ones, then
             // rotate the current app.log aside with a timestamp suffix so each run starts a fresh
             // file.
             Directory.CreateDirectory("./csLOG");
             var di = new DirectoryInfo("./csLOG");
             var files = di.GetFiles("app.log.*");
             Array.Sort(files, (f1, f2) => f2.LastWriteTime.CompareTo(f1.LastWriteTime));
-            for (var i = log_times; i < files.Length; ++i) {
+            for (var i = log_keep_count; i < files.Length; ++i) {
                 File.Delete(files[i].FullName);
             }
             if (File.Exists(log_path)) {
