@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
-using System.Net.NetworkInformation;
 using System.Threading;
 
 namespace ClassLog {
