@@ -587,23 +587,17 @@ namespace PacketReplay
 			if ((int)e.Result == 1)
 			{
 				MessageBox.Show("ファイルが読み込めません。メモリ空き容量が不足している可能性があります。", "エラー");
-				SetStatusNoLoad();
-				return;
 			}
 			else if ((int)e.Result == 2)
 			{
 				MessageBox.Show("読み込めないファイルフォーマットです。");
-				SetStatusNoLoad();
-				return;
 			}
 			else if ((int)e.Result == 3)
 			{
 				MessageBox.Show("pcapフォーマットバージョンが認識できません。読み込めません。");
-				SetStatusNoLoad();
-				return;
 			}
-			// A capture with no packets leaves nothing to send.
-			if (replay_list.Count == 0)
+			// A failed load, or a capture with no packets, leaves nothing to send.
+			if (((int)e.Result != 0) || (replay_list.Count == 0))
 			{
 				SetStatusNoLoad();
 				return;
